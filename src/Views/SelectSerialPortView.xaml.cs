@@ -1,0 +1,52 @@
+using System.Windows;
+using System.Windows.Input;
+
+namespace Configurator.Views
+{
+    public partial class SelectSerialPortView
+    {
+        public SelectSerialPortView()
+        {
+            this.InitializeComponent();
+        }
+
+        private void OnTitleBarMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            var mouseButtonState = e.LeftButton;
+
+            // DragMove throws unless the left button is down.
+            if (mouseButtonState == MouseButtonState.Pressed)
+            {
+                this.DragMove();
+            }
+        }
+
+        private void OnTitleBarMouseMove(object sender, MouseEventArgs e)
+        {
+            var mouseButtonState = e.LeftButton;
+
+            if (mouseButtonState == MouseButtonState.Pressed)
+            {
+                var point = this.PointToScreen(e.MouseDevice.GetPosition(this));
+                // Cursor lands 55% across the restored width and 20 px below the top edge.
+                Left = point.X - (RestoreBounds.Width * 0.55);
+                Top = point.Y - 20;
+                WindowState = WindowState.Normal;
+                this.DragMove();
+            }
+        }
+
+        private void MinimizeClick(object sender, RoutedEventArgs e)
+        {
+            this.WindowState = WindowState.Minimized;
+        }
+
+        private void CloseClick(object sender, RoutedEventArgs e)
+        {
+            // Clearing the selection before closing leaves the combo box with no port after a
+            // close.
+            this.SerialPortsComboBox.SelectedIndex = -1;
+            this.Close();
+        }
+    }
+}
