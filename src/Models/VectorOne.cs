@@ -64,6 +64,8 @@ namespace Configurator.Models
                 }
                 if (list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1] is VectorOneDetector)
                     ((VectorOneDetector)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).WriteRequest(SerialPort, ((VectorOneDetector)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).Data);
+                if (list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1] is VectorOneKey)
+                    ((VectorOneKey)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).WriteRequest(SerialPort, ((VectorOneKey)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).Data);
                 // From here on the tick only waits for the reply until timeout reaches zero.
                 sent = true;
             }
@@ -100,6 +102,8 @@ namespace Configurator.Models
                 s = ((VectorOneLine)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).WriteResponse(SerialPort);
             if (list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1] is VectorOneDetector)
                 s = ((VectorOneDetector)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).WriteResponse(SerialPort);
+            if (list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1] is VectorOneKey)
+                s = ((VectorOneKey)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).WriteResponse(SerialPort);
             if (s != null)
             {
                 sent = false;
@@ -135,6 +139,8 @@ namespace Configurator.Models
                     ((VectorOneLine)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).ReadRequest(SerialPort);
                 if (list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1] is VectorOneDetector)
                     ((VectorOneDetector)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).ReadRequest(SerialPort);
+                if (list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1] is VectorOneKey)
+                    ((VectorOneKey)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).ReadRequest(SerialPort);
                 sent = true;
             }
             else
@@ -175,6 +181,8 @@ namespace Configurator.Models
                 s = ((VectorOneLine)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).ReadResponse(SerialPort);
             if (list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1] is VectorOneDetector)
                 s = ((VectorOneDetector)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).ReadResponse(SerialPort);
+            if (list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1] is VectorOneKey)
+                s = ((VectorOneKey)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).ReadResponse(SerialPort);
             if (s != null)
             {
                 sent = false;
@@ -208,8 +216,7 @@ namespace Configurator.Models
         /// </summary>
         public void WriteChar(SerialPort port, char symbol)
         {
-            var data = "GT" + symbol;
-            CRC16.CRC_make(data);
+            var data = CRC16.CRC_make("GT" + symbol);
             try
             {
                 port.Write(data);
@@ -264,7 +271,8 @@ namespace Configurator.Models
             else
                 list.Clear();
             // Work list order is all config items first, then for each checked address its line
-            // followed by its detectors, if any. The ticks walk the list in this order.
+            // followed by its detectors and its key, if any. The ticks walk the list in this order;
+            // configs come first because a key's address depends on the configuration number.
             foreach (var vectorOneConfigs in vectorOneConfig.Configs)
             {
                 list.Add(vectorOneConfigs);
@@ -274,6 +282,8 @@ namespace Configurator.Models
                 list.Add(address.Line);
                 if (address.Line.Detectors != null)
                     list.AddRange(address.Line.Detectors);
+                if (address.Key != null)
+                    list.Add(address.Key);
             }
             // With an empty list no timer is started, because the ticks index list[Value - 1].
             if (list.Count > 0)
@@ -289,14 +299,10 @@ namespace Configurator.Models
                     SerialPort.Open();
                     // A read pass sends "GT\x03" four times before the four WriteChar 0x03 frames;
                     // a write pass sends only the latter.
-                    string data = "GT\x03";
-                    CRC16.CRC_make(data);
+                    string data = CRC16.CRC_make("GT\x03");
                     SerialPort.Write(data);
-                    CRC16.CRC_make(data);
                     SerialPort.Write(data);
-                    CRC16.CRC_make(data);
                     SerialPort.Write(data);
-                    CRC16.CRC_make(data);
                     SerialPort.Write(data);
                     WriteChar(SerialPort, (char)0x03);
                     WriteChar(SerialPort, (char)0x03);
@@ -360,6 +366,8 @@ namespace Configurator.Models
                 list.Add(address.Line);
                 if (address.Line.Detectors != null)
                     list.AddRange(address.Line.Detectors);
+                if (address.Key != null)
+                    list.Add(address.Key);
             }
             if (list.Count > 0)
             {

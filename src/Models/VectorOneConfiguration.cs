@@ -82,6 +82,8 @@ namespace Configurator.Models
         {
             AddressesViewSource = new CollectionViewSource { IsLiveFilteringRequested = true };
             AddressesViewSource.Filter += OnAddressesViewSourceFilter;
+            Type = "vectorone";
+            DeviceType = typeof(VectorOne);
         }
 
         /// <summary>

@@ -66,7 +66,7 @@ namespace Configurator.Models
             // Request layout: "GT", command 1 (read), then the address high byte and low byte. For
             // example, address 0x0123 gives chars 0x01 and 0x23.
             string request = "GT" + "\x01" + (char)(Address >> 8) + (char)(Address & 255);
-            CRC16.CRC_make(request);
+            request = CRC16.CRC_make(request);
 
             try
             {
@@ -174,7 +174,7 @@ namespace Configurator.Models
             // Command 2 (write) is followed by the same address bytes and the 14 data bytes, which
             // makes 19 chars before the checksum.
             string request = "GT" + "\x02" + (char)(Address >> 8) + (char)(Address & 255) + data;
-            CRC16.CRC_make(request);
+            request = CRC16.CRC_make(request);
 
             try
             {

@@ -36,7 +36,7 @@ namespace Configurator.Models
             // The frame is "GT", command 1 for read, then the address high byte and low byte. For
             // address 0x0123 this gives the chars 0x01 and 0x23, so addresses must fit in 16 bits.
             var request = "GT" + "\u0001" + ((char)(readAddress >> 8)) + ((char)(readAddress & 0xFF));
-            CRC16.CRC_make(request);
+            request = CRC16.CRC_make(request);
             try
             {
                 port.Write(request);
@@ -208,7 +208,7 @@ namespace Configurator.Models
             var writeAddress = (long)Addresses.SingleOrDefault(x => ((string)x[0]).Equals(((VectorOneConfiguration)ServiceLocator.Current.GetInstance<ConfigurationService>().SelectedConfiguration).Number))[1];
             // Uses the same frame as ReadRequest with command 2, followed by the body.
             var request = "GT" + "\u0002" + ((char)(writeAddress >> 8)) + ((char)(writeAddress & 0xFF)) + substrRich;
-            CRC16.CRC_make(request);
+            request = CRC16.CRC_make(request);
             try
             {
                 port.Write(request);

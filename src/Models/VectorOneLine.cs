@@ -21,7 +21,7 @@ namespace Configurator.Models
             // The frame is "GT", 0x01, then the address high and low bytes. Address must fit in 16
             // bits; for example 0x0123 gives 0x01, 0x23.
             string data = "GT" + '\x01' + (char)(Address >> 8) + (char)(Address & 0xff);
-            CRC16.CRC_make(data);
+            data = CRC16.CRC_make(data);
             try
             {
                 port.Write(data);
@@ -103,7 +103,7 @@ namespace Configurator.Models
                 data += '\0';
             string series = "GT\x02" + (char)(Address >> 8) + (char)(Address & 0xff) + data;
 
-            CRC16.CRC_make(series);
+            series = CRC16.CRC_make(series);
             try
             {
                 port.Write(series);

@@ -141,11 +141,16 @@ namespace Configurator.ViewModels
         }
 
         /// <summary>
-        /// Precondition: Path is already set, for example by SaveAs. File.WriteAllText throws on a
-        /// null path.
+        /// A configuration without a Path yet, such as a new one, goes through SaveAs, which asks
+        /// for a file name.
         /// </summary>
         private void Save()
         {
+            if (ServiceLocator.Current.GetInstance<ConfigurationService>().SelectedConfiguration.Path == null)
+            {
+                SaveAs();
+                return;
+            }
             File.WriteAllText(ServiceLocator.Current.GetInstance<ConfigurationService>().SelectedConfiguration.Path, JsonConvert.SerializeObject(ServiceLocator.Current.GetInstance<ConfigurationService>().SelectedConfiguration));
 
 

@@ -30,10 +30,17 @@ namespace Configurator.ViewModels
             set => SetProperty(ref _outputButtonVisibility, value);
         }
 
+        /// <summary>
+        /// The output log follows the output button: shown while it is opened, hidden otherwise.
+        /// </summary>
         public bool IsOpened
         {
             get => _isOpened;
-            set => SetProperty(ref _isOpened, value);
+            set
+            {
+                SetProperty(ref _isOpened, value);
+                ServiceLocator.Current.GetInstance<IEventAggregator>().GetEvent<OnOutputVisibilityChangedEvent>().Publish(value ? Visibility.Visible : Visibility.Collapsed);
+            }
         }
 
         public ProgressBarViewModel ProgressBarViewModel

@@ -1,7 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 
+using CommonServiceLocator;
 using Configurator.Models;
+using Configurator.ViewModels;
 
 namespace Configurator.Views
 {
@@ -23,6 +25,19 @@ namespace Configurator.Views
         {
             // Owning the dialog by the main window keeps it above that window.
             new VectorOneHelpView { Owner = Application.Current.MainWindow }.ShowDialog();
+        }
+
+        private void OnSerialPortClick(object sender, RoutedEventArgs e)
+        {
+            var selectSerialPortView = new SelectSerialPortView { Owner = Application.Current.MainWindow };
+            selectSerialPortView.ShowDialog();
+
+            // The title bar's close clears the choice, which keeps the port as it was.
+            var serialPort = ((SelectSerialPortViewModel)selectSerialPortView.DataContext).SerialPort;
+            if (serialPort != null)
+            {
+                ServiceLocator.Current.GetInstance<SerialPortViewModel>().Selected = serialPort;
+            }
         }
     }
 }

@@ -46,10 +46,10 @@ namespace Configurator.Views
                 {
                     ServiceLocator.Current.GetInstance<IRegionManager>().RegisterViewWithRegion("ContentRegion", ((Device)((ListBoxItem)sender).DataContext).ViewType);
                 }
-                ServiceLocator.Current.GetInstance<IRegionManager>().RequestNavigate("ContentRegion", ((Device)((ListBoxItem)sender).DataContext).ViewType.ToString());
-
-                // The selected device changes only after navigation has been requested.
+                // The selected device is set before navigating, so the device screen's head menu
+                // shows it.
                 ServiceLocator.Current.GetInstance<DeviceService>().SelectedDevice = (Device)((ListBoxItem)sender).DataContext;
+                ServiceLocator.Current.GetInstance<IRegionManager>().RequestNavigate("ContentRegion", ((Device)((ListBoxItem)sender).DataContext).ViewType.ToString());
             }
             else
             {
@@ -71,8 +71,8 @@ namespace Configurator.Views
                         {
                             ServiceLocator.Current.GetInstance<IRegionManager>().RegisterViewWithRegion("ContentRegion", ((Device)((ListBoxItem)sender).DataContext).ViewType);
                         }
-                        ServiceLocator.Current.GetInstance<IRegionManager>().RequestNavigate("ContentRegion", ((Device)((ListBoxItem)sender).DataContext).ViewType.ToString());
                         ServiceLocator.Current.GetInstance<DeviceService>().SelectedDevice = (Device)((ListBoxItem)sender).DataContext;
+                        ServiceLocator.Current.GetInstance<IRegionManager>().RequestNavigate("ContentRegion", ((Device)((ListBoxItem)sender).DataContext).ViewType.ToString());
 
                         break;
 
@@ -110,8 +110,8 @@ namespace Configurator.Views
                                 {
                                     ServiceLocator.Current.GetInstance<IRegionManager>().RegisterViewWithRegion("ContentRegion", ((Device)((ListBoxItem)sender).DataContext).ViewType);
                                 }
-                                ServiceLocator.Current.GetInstance<IRegionManager>().RequestNavigate("ContentRegion", ((Device)((ListBoxItem)sender).DataContext).ViewType.ToString());
                                 ServiceLocator.Current.GetInstance<DeviceService>().SelectedDevice = (Device)((ListBoxItem)sender).DataContext;
+                                ServiceLocator.Current.GetInstance<IRegionManager>().RequestNavigate("ContentRegion", ((Device)((ListBoxItem)sender).DataContext).ViewType.ToString());
                             }
                         }
                         break;

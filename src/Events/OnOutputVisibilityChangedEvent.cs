@@ -1,0 +1,9 @@
+using System.Windows;
+using Prism.Events;
+
+namespace Configurator.Events
+{
+    public class OnOutputVisibilityChangedEvent : PubSubEvent<Visibility>
+    {
+    }
+}

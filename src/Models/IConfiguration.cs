@@ -1,0 +1,7 @@
+namespace Configurator.Models
+{
+    public interface IConfiguration
+    {
+        void Clear();
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using CommonServiceLocator;
+using Unity;
+
+namespace Configurator
+{
+    /// <summary>
+    /// Lets ServiceLocator.Current resolve from the Unity container.
+    /// </summary>
+    public class UnityServiceLocatorAdapter : ServiceLocatorImplBase
+    {
+        private readonly IUnityContainer _container;
+
+        public UnityServiceLocatorAdapter(IUnityContainer container) { _container = container; }
+
+        protected override object DoGetInstance(Type serviceType, string key) => _container.Resolve(serviceType, key);
+
+        protected override IEnumerable<object> DoGetAllInstances(Type serviceType) => _container.ResolveAll(serviceType);
+    }
+}
