@@ -81,7 +81,9 @@ namespace Configurator.Tests
                 ArgumentList = { "run", "--no-build", "--project", Path.Combine(root, "stubs", "VectorOneDevice"), "--", _pair.A, Path.Combine(root, "src", "VectorOne.vectorone") },
                 RedirectStandardOutput = true,
             });
-            if (_device.StandardOutput.ReadLine() != "ready") throw new InvalidOperationException("The device stand-in did not start.");
+            string line;
+            while ((line = _device.StandardOutput.ReadLine()) != "ready")
+                if (line == null) throw new InvalidOperationException("The device stand-in did not start.");
             Port = SerialPair.Open(_pair.B);
         }
 

@@ -10,9 +10,10 @@ namespace Configurator.Tests
     /// </summary>
     public class ReplyTests
     {
-        // A detector reply: 12 data bytes in code page 1251, one char a byte, then the CRC.
-        private static readonly string DetectorReply = CRC16.CRC_make(
-            Encoding.GetEncoding(28591).GetString(Encoding.GetEncoding(1251).GetBytes("Детектор 7\0\0")));
+        // A detector reply: 12 data bytes in code page 1251, one char a byte, then their
+        // CRC-16/MODBUS, low byte first.
+        private static readonly string DetectorReply =
+            Encoding.GetEncoding(28591).GetString(Encoding.GetEncoding(1251).GetBytes("Детектор 7\0\0")) + "\x32\xB3";
 
         [Fact]
         public void DetectorReplyIsCheckedAndDecodedFromCodePage1251()
