@@ -89,6 +89,7 @@ namespace Configurator.Models
                         ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Operation = string.Empty;
                         ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Visibility = Visibility.Collapsed;
                         auto = false;
+                        SerialPort.Close();
                         ServiceLocator.Current.GetInstance<OutputService>().AddLine("Помилка: Прилад не функціонує належним чином");
                     }
                 }
@@ -160,6 +161,7 @@ namespace Configurator.Models
                     else
                     {
                         auto = false;
+                        SerialPort.Close();
                         ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Visibility = Visibility.Collapsed;
                         ServiceLocator.Current.GetInstance<OutputService>().AddLine("Помилка: Прилад не функціонує належним чином");
                         ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Operation = string.Empty;
@@ -316,6 +318,7 @@ namespace Configurator.Models
                 {
                     ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Visibility = Visibility.Collapsed;
                     ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Operation = string.Empty;
+                    ServiceLocator.Current.GetInstance<OutputService>().AddLine("Помилка: Немає доступу до порту");
                 }
             }
             else

@@ -5,6 +5,7 @@ using System.Windows;
 using Configurator.Events;
 using Configurator.Models;
 using Configurator.Services;
+using Configurator.Views;
 using CommonServiceLocator;
 using Newtonsoft.Json;
 using Prism.Commands;
@@ -123,7 +124,29 @@ namespace Configurator.ViewModels
             if (result.HasValue && result.Value == true)
             {
                 var configurationService = ServiceLocator.Current.GetInstance<ConfigurationService>();
-                configurationService.SelectedConfiguration = (VectorOneConfiguration)JsonConvert.DeserializeObject(File.ReadAllText(openFileDialog.FileName), typeof(VectorOneConfiguration));
+                // An empty or malformed file is reported and leaves the open configuration as it is.
+                VectorOneConfiguration configuration = null;
+                try
+                {
+                    configuration = (VectorOneConfiguration)JsonConvert.DeserializeObject(File.ReadAllText(openFileDialog.FileName), typeof(VectorOneConfiguration));
+                }
+                catch (JsonException)
+                {
+                }
+                if (configuration == null)
+                {
+                    new MessageView()
+                    {
+                        Owner = Application.Current.MainWindow,
+                        DataContext = new MessageViewModel()
+                        {
+                            Title = "Помилка відкриття файлу",
+                            Message = "Файл не містить конфігурації"
+                        }
+                    }.ShowDialog();
+                    return;
+                }
+                configurationService.SelectedConfiguration = configuration;
 
                 var regionManager = ServiceLocator.Current.GetInstance<IRegionManager>();
 

@@ -9,7 +9,7 @@ using Prism.Mvvm;
 namespace Configurator.ViewModels
 {
     /// <summary>
-    /// Port picker that polls the system port list every second.
+    /// Port picker that polls the system port list every second while its window is open.
     /// </summary>
     public class SelectSerialPortViewModel : BindableBase
     {
@@ -66,6 +66,11 @@ namespace Configurator.ViewModels
         private void Close(object obj)
         {
             ((Window)obj).Close();
+        }
+
+        public void StopTimer()
+        {
+            _timer.Stop();
         }
 
         /// <summary>

@@ -46,12 +46,12 @@ namespace Configurator.Views
             _operators = new List<Operator>(((EditFormulaViewModel)DataContext).Address.Key.Operators);
 
             // Получаем все элементы, содержащие операторы и заменяем их на новые
-            foreach (Operator op in _operators.Where(x => x.GetType().Equals(LogicalFormulaOperators.ATN)).ToList())
+            foreach (Operator op in _operators.Where(x => x.GetType().Equals(LogicalFormulaOperators.ATN) || x.GetType().Equals(LogicalFormulaOperators.ATND)).ToList())
             {
-                // ATN parts are replaced by new Operator objects, so SetName and SetType in this
-                // dialog act on those objects. The loop walks a ToList snapshot because setting an
-                // item through the indexer while enumerating the same list would throw.
-                if (op.GetType().Equals(LogicalFormulaOperators.ATN))
+                // ATN and ATND parts are replaced by new Operator objects, so SetName and SetType in
+                // this dialog act on those objects. The loop walks a ToList snapshot because setting
+                // an item through the indexer while enumerating the same list would throw.
+                if (op.GetType().Equals(LogicalFormulaOperators.ATN) || op.GetType().Equals(LogicalFormulaOperators.ATND))
                 {
                     Models.Operator new_op = new Operator(op.GetName(), op.GetPosition(), op.GetType());
                     _operators[_operators.IndexOf(op)] = new_op;
@@ -69,9 +69,9 @@ namespace Configurator.Views
 
         private void OnTitleBarMouseMove(object sender, MouseEventArgs e)
         {
-            // Places the window under the cursor before dragging. With a restore width of 400 the
-            // left edge goes 220 px left of the cursor and the top 20 px above it.
-            if (e.LeftButton == MouseButtonState.Pressed && this.IsFocused == true)
+            // Restores a maximized window under the cursor before dragging. With a restore width of
+            // 400 the left edge goes 220 px left of the cursor and the top 20 px above it.
+            if (e.LeftButton == MouseButtonState.Pressed && this.IsFocused == true && this.WindowState == WindowState.Maximized)
             {
                 Point point = this.PointToScreen(e.MouseDevice.GetPosition(this));
                 this.Left = point.X - (this.RestoreBounds.Width * 0.55);
@@ -405,13 +405,12 @@ namespace Configurator.Views
                     {
                         var maxn = _operators.Aggregate((max, x) => max == null || x.GetPosition() > max.GetPosition() ? x : max);
                         // Backspace on an ATN group undoes only its extra digit. The part stays in
-                        // the list as ATND, its name cut to the first three characters and the
-                        // text after them removed.
+                        // the list as ATND, its last character cut from the name and the text.
                         if (maxn != null && maxn.GetType().Equals(LogicalFormulaOperators.ATN))
                         {
                             maxn.SetType(LogicalFormulaOperators.ATND);
-                            maxn.SetName(maxn.GetName().Substring(0, 3));
-                            TextPointer start_text = GetTextPoint(maxn.GetPosition() + 3);
+                            maxn.SetName(maxn.GetName().Substring(0, maxn.GetLength() - 1));
+                            TextPointer start_text = GetTextPoint(maxn.GetPosition() + maxn.GetLength());
                             TextPointer end_text = GetTextPoint(maxn.GetPosition() + maxn.GetLength() + 1);
                             FormulaTextBox.Selection.Select(start_text, end_text);
                             FormulaTextBox.Selection.Text = "";

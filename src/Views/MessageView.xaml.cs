@@ -25,14 +25,14 @@ namespace Configurator.Views
         {
             var mouseButtonState = e.LeftButton;
 
-            if (mouseButtonState == MouseButtonState.Pressed)
+            if (mouseButtonState == MouseButtonState.Pressed && WindowState == WindowState.Maximized)
             {
                 // Puts the cursor 55% across the restored width and 20 px below the top, e.g.
                 // width 400 puts the left edge 220 px left of the cursor.
                 var point = this.PointToScreen(e.MouseDevice.GetPosition(this));
                 Left = point.X - (RestoreBounds.Width * 0.55);
                 Top = point.Y - 20;
-                // Leaves maximized or minimized state before dragging.
+                // Leaves maximized state before dragging.
                 WindowState = WindowState.Normal;
                 this.DragMove();
             }

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
+using Configurator.ViewModels;
 
 namespace Configurator.Views
 {
@@ -8,6 +9,9 @@ namespace Configurator.Views
         public SelectSerialPortView()
         {
             this.InitializeComponent();
+
+            // However the picker is closed, its view model stops polling the ports.
+            this.Closed += (sender, e) => ((SelectSerialPortViewModel)this.DataContext).StopTimer();
         }
 
         private void OnTitleBarMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -25,7 +29,7 @@ namespace Configurator.Views
         {
             var mouseButtonState = e.LeftButton;
 
-            if (mouseButtonState == MouseButtonState.Pressed)
+            if (mouseButtonState == MouseButtonState.Pressed && WindowState == WindowState.Maximized)
             {
                 var point = this.PointToScreen(e.MouseDevice.GetPosition(this));
                 // Cursor lands 55% across the restored width and 20 px below the top edge.
