@@ -214,9 +214,9 @@ namespace Configurator.Models
 
         /// <summary>
         /// Sends a "GT" frame carrying one control character. Only IOException is handled, by
-        /// hiding the progress bar and reporting the device error.
+        /// hiding the progress bar, reporting the device error and returning false.
         /// </summary>
-        public void WriteChar(SerialPort port, char symbol)
+        public bool WriteChar(SerialPort port, char symbol)
         {
             var data = CRC16.CRC_make("GT" + symbol);
             try
@@ -228,7 +228,9 @@ namespace Configurator.Models
                 ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Visibility = Visibility.Collapsed;
                 ServiceLocator.Current.GetInstance<OutputService>().AddLine("Помилка: Прилад не функціонує належним чином");
                 ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Operation = string.Empty;
+                return false;
             }
+            return true;
         }
 
         /// <summary>
@@ -306,10 +308,14 @@ namespace Configurator.Models
                     SerialPort.Write(data);
                     SerialPort.Write(data);
                     SerialPort.Write(data);
-                    WriteChar(SerialPort, (char)0x03);
-                    WriteChar(SerialPort, (char)0x03);
-                    WriteChar(SerialPort, (char)0x03);
-                    WriteChar(SerialPort, (char)0x03);
+                    // A failed start frame ends the pass as the last failed try does.
+                    if (!(WriteChar(SerialPort, (char)0x03) && WriteChar(SerialPort, (char)0x03)
+                        && WriteChar(SerialPort, (char)0x03) && WriteChar(SerialPort, (char)0x03)))
+                    {
+                        auto = false;
+                        SerialPort.Close();
+                        return null;
+                    }
                     ReadTimer.Start();
                     if (auto == false)
                         ServiceLocator.Current.GetInstance<OutputService>().AddLine("Розпочато зчитування " + list.Count.ToString() + " записів"); ;
@@ -383,10 +389,14 @@ namespace Configurator.Models
                 try
                 {
                     SerialPort.Open();
-                    WriteChar(SerialPort, (char)0x03);
-                    WriteChar(SerialPort, (char)0x03);
-                    WriteChar(SerialPort, (char)0x03);
-                    WriteChar(SerialPort, (char)0x03);
+                    // A failed start frame ends the pass as the last failed try does.
+                    if (!(WriteChar(SerialPort, (char)0x03) && WriteChar(SerialPort, (char)0x03)
+                        && WriteChar(SerialPort, (char)0x03) && WriteChar(SerialPort, (char)0x03)))
+                    {
+                        auto = false;
+                        SerialPort.Close();
+                        return false;
+                    }
                     WriteTimer.Start();
                     if (auto == false)
                         ServiceLocator.Current.GetInstance<OutputService>().AddLine("Розпочато запис " + list.Count.ToString() + " записів");
