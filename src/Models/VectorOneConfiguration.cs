@@ -93,7 +93,6 @@ namespace Configurator.Models
         /// </summary>
         private void OnAddressesViewSourceFilter(object sender, FilterEventArgs e)
         {
-            const bool accepted = true, reject = false;
             // A FilterIndex outside 0 to 4 matches no case and leaves Accepted at its default of
             // true, so every item is shown.
             switch (FilterIndex)
@@ -101,31 +100,29 @@ namespace Configurator.Models
                 case 0: // Все адреса
                     if (GroupIndex.Substring(8, 1)[0] == ((VectorOneAbstractAddress)e.Item).Address[0] || string.Equals(GroupIndex, "Всі групи"))
                     {
-                        if (true == accepted) e.Accepted = true;
+                        e.Accepted = true;
                     }
                     else e.Accepted = false;
                     break;
                 case 1: // Активные адреса
                     if (((VectorOneAbstractAddress)e.Item).IsChecked)
                     {
-                        if (true == accepted)
-                            if (GroupIndex.Substring(8, 1)[0] ==((VectorOneAbstractAddress) e.Item).Address[0] || string.Equals(GroupIndex, "Всі групи"))
-                            {
-                                if (true == accepted) e.Accepted = true;
-                            }
-                            else e.Accepted = false;
+                        if (GroupIndex.Substring(8, 1)[0] ==((VectorOneAbstractAddress) e.Item).Address[0] || string.Equals(GroupIndex, "Всі групи"))
+                        {
+                            e.Accepted = true;
+                        }
+                        else e.Accepted = false;
                     }
                     else e.Accepted = false;
                     break;
                 case 2: // Неактивные адреса
                     if (!((VectorOneAbstractAddress)e.Item).IsChecked)
                     {
-                        if (true == !reject)
-                            if (GroupIndex.Substring(8, 1)[0] == ((VectorOneAbstractAddress)e.Item).Address[0] || string.Equals(GroupIndex, "Всі групи"))
-                            {
-                                if (true == accepted) e.Accepted = true;
-                            }
-                            else e.Accepted = false;
+                        if (GroupIndex.Substring(8, 1)[0] == ((VectorOneAbstractAddress)e.Item).Address[0] || string.Equals(GroupIndex, "Всі групи"))
+                        {
+                            e.Accepted = true;
+                        }
+                        else e.Accepted = false;
                     }
                     else e.Accepted = false;
                     break;
@@ -134,24 +131,22 @@ namespace Configurator.Models
                 case 3: // Адреса детекторов
                     if (((VectorOneAbstractAddress)e.Item).Line?.Detectors != null)
                     {
-                        if (true == !reject)
-                            if (GroupIndex.Substring(8, 1)[0] == ((VectorOneAbstractAddress)e.Item).Address[0] || string.Equals(GroupIndex, "Всі групи"))
-                            {
-                                if (true == accepted) e.Accepted = true;
-                            }
-                            else e.Accepted = false;
+                        if (GroupIndex.Substring(8, 1)[0] == ((VectorOneAbstractAddress)e.Item).Address[0] || string.Equals(GroupIndex, "Всі групи"))
+                        {
+                            e.Accepted = true;
+                        }
+                        else e.Accepted = false;
                     }
                     else e.Accepted = false;
                     break;
                 case 4: // НЕ Адреса детекторов
                     if (((VectorOneAbstractAddress)e.Item).Line?.Detectors == null)
                     {
-                        if (true == !reject)
-                            if (GroupIndex.Substring(8, 1)[0] == ((VectorOneAbstractAddress)e.Item).Address[0] || string.Equals(GroupIndex, "Всі групи"))
-                            {
-                                if (true == accepted) e.Accepted = true;
-                            }
-                            else e.Accepted = false;
+                        if (GroupIndex.Substring(8, 1)[0] == ((VectorOneAbstractAddress)e.Item).Address[0] || string.Equals(GroupIndex, "Всі групи"))
+                        {
+                            e.Accepted = true;
+                        }
+                        else e.Accepted = false;
                     }
                     else e.Accepted = false;
                     break;

@@ -101,7 +101,6 @@ namespace Configurator.Models
         /// возвращает null </returns>
         public string ReadResponse(System.IO.Ports.SerialPort port)
         {
-            const bool Debug = true;
             try
             {
                 // The reply must be exactly 14 bytes, and its last two are the checksum. Any other
@@ -109,31 +108,25 @@ namespace Configurator.Models
                 // later call.
                 if (port.BytesToRead == 14)
                 {
-                    if (Debug == true)
+                    string response = port.ReadExisting();
+                    if (CRC16.CRC_check(response) == true)
                     {
-                        string response = port.ReadExisting();
-                        if (CRC16.CRC_check(response) == true)
-                        {
-                            if (Debug == true)
-                            {
-                                // The checksum is dropped only after it has passed, leaving 12
-                                // data chars.
-                                response = response.Remove(response.Length - 2, 2);
-                                // ISO-8859-1 maps each char U+0000–U+00FF back to the byte of the
-                                // same value, so the received chars become their raw bytes, which
-                                // are then read as Windows-1251. For example, byte 0xC0 arrives as
-                                // U+00C0 and ends up as the Cyrillic 'А'.
-                                response = Encoding.GetEncoding(1251).GetString(Encoding.GetEncoding(28591/* ISO-8859-1 */).GetBytes(response.ToCharArray()));
-                                // Null padding becomes spaces and trailing spaces are trimmed.
-                                // Nulls in the middle stay as spaces.
-                                response = response.Replace('\0', ' ');
-                                response = response.TrimEnd(' ');
-                                Data = response;
-                                return response;
-                            }
-                        }
-                        else return null;
+                        // The checksum is dropped only after it has passed, leaving 12
+                        // data chars.
+                        response = response.Remove(response.Length - 2, 2);
+                        // ISO-8859-1 maps each char U+0000–U+00FF back to the byte of the
+                        // same value, so the received chars become their raw bytes, which
+                        // are then read as Windows-1251. For example, byte 0xC0 arrives as
+                        // U+00C0 and ends up as the Cyrillic 'А'.
+                        response = Encoding.GetEncoding(1251).GetString(Encoding.GetEncoding(28591/* ISO-8859-1 */).GetBytes(response.ToCharArray()));
+                        // Null padding becomes spaces and trailing spaces are trimmed.
+                        // Nulls in the middle stay as spaces.
+                        response = response.Replace('\0', ' ');
+                        response = response.TrimEnd(' ');
+                        Data = response;
+                        return response;
                     }
+                    else return null;
                 }
                 else return null;
             }
@@ -156,9 +149,7 @@ namespace Configurator.Models
         /// случае возникновения ошибки посылает сообщение в консоль и возвращает false</returns>
         public bool WriteRequest(System.IO.Ports.SerialPort port, string data)
         {
-            const bool TRUE = true;
-
-            if (string.IsNullOrEmpty(data) == TRUE) data = "";
+            if (string.IsNullOrEmpty(data)) data = "";
 
             // This is the reverse of the decoding in ReadResponse. Each Windows-1251 byte becomes
             // one Latin-1 char, so the char count below equals the byte count sent.
@@ -208,7 +199,6 @@ namespace Configurator.Models
         /// возвращает null </returns>
         public string WriteResponse(System.IO.Ports.SerialPort port)
         {
-            const bool Debug = true;
             try
             {
                 // A write acknowledgement is exactly 3 bytes, and it is returned raw, without
@@ -218,10 +208,7 @@ namespace Configurator.Models
                     string response = port.ReadExisting();
                     if (CRC16.CRC_check(response) == true)
                     {
-                        if (Debug == true)
-                        {
-                            return response;
-                        }
+                        return response;
                     }
                     else return null;
                 }

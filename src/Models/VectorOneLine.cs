@@ -46,7 +46,6 @@ namespace Configurator.Models
 
         public string ReadResponse(SerialPort port)
         {
-            bool flag = true;
             try
             {
                 // Returns null until exactly 82 bytes are buffered: 79 text characters plus 3
@@ -56,25 +55,21 @@ namespace Configurator.Models
                     return null;
                 if (port.BytesToRead == 82)
                 {
-                    if (flag == true)
+                    string resp = port.ReadExisting();
+                    if (CRC16.CRC_check(resp) == true)
                     {
-                        string resp = port.ReadExisting();
-                        flag = CRC16.CRC_check(resp);
-                        if (flag == true)
-                        {
-                            resp = resp.Remove(resp.Length - 3, 3);
-                            // Each character arrived as Latin-1, one per byte; decoding those
-                            // bytes as code page 1251 gives the Cyrillic text.
-                            resp = Encoding.GetEncoding(1251).GetString(Encoding.GetEncoding(28591).GetBytes(resp.ToCharArray()));
-                            // Padding written as '\0' becomes spaces here so that TrimEnd removes
-                            // it.
-                            resp = resp.Replace('\0', ' ');
-                            Line0 = resp.Substring(0, 20).TrimEnd(' ');
-                            Line1 = resp.Substring(20, 20).TrimEnd(' ');
-                            Line2 = resp.Substring(40, 20).TrimEnd(' ');
-                            Line3 = resp.Substring(60, 19).TrimEnd(' ');
-                            return resp;
-                        }
+                        resp = resp.Remove(resp.Length - 3, 3);
+                        // Each character arrived as Latin-1, one per byte; decoding those
+                        // bytes as code page 1251 gives the Cyrillic text.
+                        resp = Encoding.GetEncoding(1251).GetString(Encoding.GetEncoding(28591).GetBytes(resp.ToCharArray()));
+                        // Padding written as '\0' becomes spaces here so that TrimEnd removes
+                        // it.
+                        resp = resp.Replace('\0', ' ');
+                        Line0 = resp.Substring(0, 20).TrimEnd(' ');
+                        Line1 = resp.Substring(20, 20).TrimEnd(' ');
+                        Line2 = resp.Substring(40, 20).TrimEnd(' ');
+                        Line3 = resp.Substring(60, 19).TrimEnd(' ');
+                        return resp;
                     }
                 }
             }
@@ -87,7 +82,6 @@ namespace Configurator.Models
 
         public bool WriteRequest(SerialPort port, string data)
         {
-            bool flag = true;
             // This is the reverse of ReadResponse: the text is encoded as code page 1251 and each
             // byte is held as one Latin-1 character, so the port writes those bytes unchanged.
             data = Encoding.GetEncoding(28591).GetString(Encoding.GetEncoding(1251).GetBytes(data.ToCharArray()));
@@ -95,7 +89,6 @@ namespace Configurator.Models
                 while (data.Length < 80)
                     data += '\0';
             else
-                if (flag == true)
                 data = string.Empty;
             // The data block is always 80 characters, padded with '\0'; the 79-character text from
             // WriteTick gets one.
@@ -128,19 +121,14 @@ namespace Configurator.Models
 
         public string WriteResponse(SerialPort port)
         {
-            bool flag = true;
             try
             {
                 // A write is acknowledged by exactly 3 bytes that pass CRC16.CRC_check.
                 if (port.BytesToRead == 3)
                 {
                     string resp = port.ReadExisting();
-                    flag = CRC16.CRC_check(resp);
-                    if (flag == true)
-                        if (flag == true)
-                            return resp;
-                        else
-                            return null;
+                    if (CRC16.CRC_check(resp) == true)
+                        return resp;
                     else
                         return null;
                 }

@@ -21,7 +21,6 @@ namespace Configurator.Views
 
         private void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            const bool yes = true;
             // Assumes this control sits three levels below a Grid whose child 2 is a GridSplitter
             // and whose row 3 holds this view; any other layout makes grid or splitter null and
             // throws.
@@ -31,14 +30,11 @@ namespace Configurator.Views
 
             if (isVisible)
             {
-                if (isVisible == yes)
-                {
-                    // Shown: row 3 resizes between 100 and 300 px, starting at 200.
-                    grid.RowDefinitions[3].MinHeight = 100;
-                    grid.RowDefinitions[3].MaxHeight = 300;
-                    grid.RowDefinitions[3].Height = new GridLength(200, GridUnitType.Pixel);
-                    splitter.Visibility = Visibility.Visible;
-                }
+                // Shown: row 3 resizes between 100 and 300 px, starting at 200.
+                grid.RowDefinitions[3].MinHeight = 100;
+                grid.RowDefinitions[3].MaxHeight = 300;
+                grid.RowDefinitions[3].Height = new GridLength(200, GridUnitType.Pixel);
+                splitter.Visibility = Visibility.Visible;
             }
             else
             {

@@ -29,7 +29,6 @@ namespace Configurator.Views
         /// </summary>
         private void OnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            const bool yes = true;
             var selectedConfiguration = ServiceLocator.Current.GetInstance<ConfigurationService>().SelectedConfiguration;
 
             // With no open configuration the switch happens without asking.
@@ -91,7 +90,7 @@ namespace Configurator.Views
                         // too.
                         if (result.HasValue)
                         {
-                            if (result == yes)
+                            if (result == true)
                             {
                                 // Path is set before serializing, so the saved file contains its
                                 // own path.
