@@ -130,10 +130,10 @@ namespace Configurator.Models
                             // Parsing strings with length 2
                             substringsLength2.Where(x => x[0].Equals("Пж") || x[0].Equals("Вы") || x[0].Equals("Ош") || x[0].Equals("Тр") || x[0].Equals("Ла") || x[0].Equals("Лб") || x[0].Equals("Ак") || x[0].Equals("Вк")).ToList().ForEach(y => { Operators.Add(new Operator((string)y[0], (int)y[1], Operator.Type.Number)); });
                             // Parsing strings with length 1
-                            substringsLength1.Where(x => ((string)x[0]).Equals("&") || ((string)x[0]).Equals("^")).ToList().ForEach(y => { Operators.Add(new Operator((string)y[0], (int)y[1], Operator.Type.Period)); });
+                            substringsLength1.Where(x => x[0].Equals("&") || x[0].Equals("^")).ToList().ForEach(y => { Operators.Add(new Operator((string)y[0], (int)y[1], Operator.Type.Period)); });
                             // Parsing strings with length 4
                             substringsLength4.Where(x => Regex.IsMatch((string)x[0], @"\d\d\d\d")).ToList().ForEach(y => { Operators.Add(new Operator((string)y[0], (int)y[1], Operator.Type.DateTime)); });
-                            substringsLength4.Where(x => ((string)x[0]).Equals("****")).ToList().ForEach(y => { Operators.Add(new Operator((string)y[0], (int)y[1], Operator.Type.NoDate)); });
+                            substringsLength4.Where(x => x[0].Equals("****")).ToList().ForEach(y => { Operators.Add(new Operator((string)y[0], (int)y[1], Operator.Type.NoDate)); });
 
 
                             // The passes run in this order, so where ranges overlap a later colour

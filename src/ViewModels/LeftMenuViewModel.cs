@@ -197,8 +197,6 @@ namespace Configurator.ViewModels
 
             if (result.HasValue && result.Value == true)
             {
-                var configuration = ServiceLocator.Current.GetInstance<ConfigurationService>().SelectedConfiguration;
-
                 var configurationService = ServiceLocator.Current.GetInstance<ConfigurationService>();
 
                 // Path is set before writing, so a later Save targets this file even if this write
@@ -216,8 +214,6 @@ namespace Configurator.ViewModels
         /// </summary>
         private void ComeBack()
         {
-            var journal = ServiceLocator.Current.GetInstance<IRegionManager>().Regions["ContentRegion"].NavigationService.Journal;
-
             ServiceLocator.Current.GetInstance<IRegionManager>().Regions["ContentRegion"].NavigationService.Journal.GoBack();
         }
 

@@ -59,8 +59,6 @@ namespace Configurator.ViewModels
                 // If the dialog is cancelled, Path stays null and the next save asks again.
                 if (result.HasValue && result.Value == true)
                 {
-                    var configuration = ServiceLocator.Current.GetInstance<ConfigurationService>().SelectedConfiguration;
-
                     var configurationService = ServiceLocator.Current.GetInstance<ConfigurationService>();
 
                     // The chosen path is stored, so later saves write straight to it without the

@@ -157,7 +157,6 @@ namespace Configurator.Views
             }
         }
 
-        // AddOperatorMarkControl()
         public void AddOperatorMarkControl()
         {
             if (_operators.Count > 0)
@@ -208,7 +207,6 @@ namespace Configurator.Views
             FormulaTextBox.SelectAll();
         }
 
-        // AddOperatorMUl()
         public void AddOperatorMul()
         {
             if (_operators.Count > 0)
@@ -232,7 +230,6 @@ namespace Configurator.Views
             }
         }
 
-        // AddOperatorParen()
         public void AddOperatorParen(string value)
         {
             if (_operators.Count > 0)
@@ -315,7 +312,6 @@ namespace Configurator.Views
             }
         }
 
-        //AddOperatorAtn()
         public void AddOperatorAtn(string value)
         {
             // The configuration number is prefixed to the typed digit; the three-character

@@ -12,10 +12,8 @@ namespace Configurator.Views
 
         private void OnTitleBarMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            var mouseButtonState = e.LeftButton;
-
             // DragMove throws unless the left button is down, hence the check.
-            if (mouseButtonState == MouseButtonState.Pressed)
+            if (e.LeftButton == MouseButtonState.Pressed)
             {
                 this.DragMove();
             }
@@ -23,9 +21,7 @@ namespace Configurator.Views
 
         private void OnTitleBarMouseMove(object sender, MouseEventArgs e)
         {
-            var mouseButtonState = e.LeftButton;
-
-            if (mouseButtonState == MouseButtonState.Pressed && WindowState == WindowState.Maximized)
+            if (e.LeftButton == MouseButtonState.Pressed && WindowState == WindowState.Maximized)
             {
                 // Puts the cursor 55% across the restored width and 20 px below the top, e.g.
                 // width 400 puts the left edge 220 px left of the cursor.

@@ -16,10 +16,8 @@ namespace Configurator.Views
 
         private void OnTitleBarMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            var mouseButtonState = e.LeftButton;
-
             // DragMove throws unless the left button is down.
-            if (mouseButtonState == MouseButtonState.Pressed)
+            if (e.LeftButton == MouseButtonState.Pressed)
             {
                 this.DragMove();
             }
@@ -27,9 +25,7 @@ namespace Configurator.Views
 
         private void OnTitleBarMouseMove(object sender, MouseEventArgs e)
         {
-            var mouseButtonState = e.LeftButton;
-
-            if (mouseButtonState == MouseButtonState.Pressed && WindowState == WindowState.Maximized)
+            if (e.LeftButton == MouseButtonState.Pressed && WindowState == WindowState.Maximized)
             {
                 var point = this.PointToScreen(e.MouseDevice.GetPosition(this));
                 // Cursor lands 55% across the restored width and 20 px below the top edge.
