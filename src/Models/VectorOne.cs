@@ -50,17 +50,17 @@ namespace Configurator.Models
                 }
                 if (list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1] is VectorOneLine)
                 {
-                    string[] x = { ((VectorOneLine)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).Line0, ((VectorOneLine)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).Line1, ((VectorOneLine)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).Line2, ((VectorOneLine)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).Line3 };
+                    string[] lines = { ((VectorOneLine)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).Line0, ((VectorOneLine)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).Line1, ((VectorOneLine)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).Line2, ((VectorOneLine)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).Line3 };
                     for (int i = 0; i < 4; i++)
                     {
                         if (i != 3)
-                            while (x[i].Length < 20)
-                                x[i] += " ";
+                            while (lines[i].Length < 20)
+                                lines[i] += " ";
                         else
-                            while (x[i].Length < 19)
-                                x[i] += " ";
+                            while (lines[i].Length < 19)
+                                lines[i] += " ";
                     }
-                    ((VectorOneLine)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).WriteRequest(SerialPort, x[0] + x[1] + x[2] + x[3]);
+                    ((VectorOneLine)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).WriteRequest(SerialPort, lines[0] + lines[1] + lines[2] + lines[3]);
                 }
                 if (list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1] is VectorOneDetector)
                     ((VectorOneDetector)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).WriteRequest(SerialPort, ((VectorOneDetector)list[ServiceLocator.Current.GetInstance<ProgressBarViewModel>().Value - 1]).Data);
@@ -242,7 +242,7 @@ namespace Configurator.Models
         {
             if (auto == false)
                 count = 0;
-            VectorOneConfiguration vectorOneConfig = (VectorOneConfiguration)ServiceLocator.Current.GetInstance<ConfigurationService>().SelectedConfiguration;
+            VectorOneConfiguration configuration = (VectorOneConfiguration)ServiceLocator.Current.GetInstance<ConfigurationService>().SelectedConfiguration;
             sent = false;
             timeout = 7;
             try
@@ -277,11 +277,11 @@ namespace Configurator.Models
             // Work list order is all config items first, then for each checked address its line
             // followed by its detectors and its key, if any. The ticks walk the list in this order;
             // configs come first because a key's address depends on the configuration number.
-            foreach (var vectorOneConfigs in vectorOneConfig.Configs)
+            foreach (var config in configuration.Configs)
             {
-                list.Add(vectorOneConfigs);
+                list.Add(config);
             }
-            foreach (VectorOneAbstractAddress address in vectorOneConfig.Addresses.Where(x => x.IsChecked))
+            foreach (VectorOneAbstractAddress address in configuration.Addresses.Where(x => x.IsChecked))
             {
                 list.Add(address.Line);
                 if (address.Line.Detectors != null)
@@ -366,9 +366,9 @@ namespace Configurator.Models
                 list = new List<object>();
             else
                 list.Clear();
-            foreach (VectorOneConfig vectorOneConfigs in ((VectorOneConfiguration)ServiceLocator.Current.GetInstance<ConfigurationService>().SelectedConfiguration).Configs)
+            foreach (VectorOneConfig config in ((VectorOneConfiguration)ServiceLocator.Current.GetInstance<ConfigurationService>().SelectedConfiguration).Configs)
             {
-                list.Add(vectorOneConfigs);
+                list.Add(config);
             }
             foreach (VectorOneAbstractAddress address in ((VectorOneConfiguration)ServiceLocator.Current.GetInstance<ConfigurationService>().SelectedConfiguration).Addresses.Where(x => x.IsChecked))
             {

@@ -65,9 +65,9 @@ namespace Configurator.Models
         /// </summary>
         private List<object[]> GetSubstrings(int length, string str)
         {
-            var accepted = new List<object[]>();
-            for (var i = 0; i < str.Length; i++) if (i + length <= str.Length) accepted.Add(new object[] { str.Substring(i, length), i });
-            return accepted;
+            var substrings = new List<object[]>();
+            for (var i = 0; i < str.Length; i++) if (i + length <= str.Length) substrings.Add(new object[] { str.Substring(i, length), i });
+            return substrings;
         }
         /// <summary>
         /// Walks pos insertion positions forward from the first one after the document start.
@@ -120,13 +120,13 @@ namespace Configurator.Models
                             rich.SelectAll();
                             // Operator positions come from this plain selection text, not from
                             // Data.
-                            var substrRich2 = rich.Selection.Text;
+                            var text = rich.Selection.Text;
 
                             // The windows overlap, so five digits in a row give two date operators
                             // one position apart, and a code inside a longer word is still found.
-                            var substringsLength1 = GetSubstrings(1, substrRich2);
-                            var substringsLength2 = GetSubstrings(2, substrRich2);
-                            var substringsLength4 = GetSubstrings(4, substrRich2);
+                            var substringsLength1 = GetSubstrings(1, text);
+                            var substringsLength2 = GetSubstrings(2, text);
+                            var substringsLength4 = GetSubstrings(4, text);
                             // Parsing strings with length 2
                             substringsLength2.Where(x => x[0].Equals("Пж") || x[0].Equals("Вы") || x[0].Equals("Ош") || x[0].Equals("Тр") || x[0].Equals("Ла") || x[0].Equals("Лб") || x[0].Equals("Ак") || x[0].Equals("Вк")).ToList().ForEach(y => { Operators.Add(new Operator((string)y[0], (int)y[1], Operator.Type.Number)); });
                             // Parsing strings with length 1
@@ -188,26 +188,26 @@ namespace Configurator.Models
 
             rich.Text = data;
             rich.SelectAll();
-            var substrRich = rich.Selection.Text;
+            var text = rich.Selection.Text;
             // The box's selection text ends with a line break, which is removed so it is not sent.
-            if (substrRich.Length >= 2) if (true == substrRich.Substring(substrRich.Length - 2, 2).Equals(System.Environment.NewLine)) substrRich = substrRich.Remove(substrRich.Length - 2, 2);
-            if (true == string.IsNullOrEmpty(substrRich)) substrRich = string.Empty;
+            if (text.Length >= 2) if (true == text.Substring(text.Length - 2, 2).Equals(System.Environment.NewLine)) text = text.Remove(text.Length - 2, 2);
+            if (true == string.IsNullOrEmpty(text)) text = string.Empty;
             // The body is "01", AbstractAddress and "=" followed by the text, zero-padded to 120
             // characters. Longer text is sent unpadded and is not cut.
-            substrRich = substrRich.Insert(0, "01" + AbstractAddress + "=");
-            while (substrRich.Length < 120) substrRich += '\0';
+            text = text.Insert(0, "01" + AbstractAddress + "=");
+            while (text.Length < 120) text += '\0';
             // Each pair maps two characters to two, so the padded length stays the same.
-            substrRich = substrRich.Replace("Пж", "Fi");
-            substrRich = substrRich.Replace("Ош", "Er");
-            substrRich = substrRich.Replace("Тр", "Tr");
-            substrRich = substrRich.Replace("Ла", "La");
-            substrRich = substrRich.Replace("Лб", "Lb");
-            substrRich = substrRich.Replace("Ак", "Ac");
-            substrRich = substrRich.Replace("Вк", "Vk");
-            substrRich = substrRich.Replace("Вы", "Vi");
+            text = text.Replace("Пж", "Fi");
+            text = text.Replace("Ош", "Er");
+            text = text.Replace("Тр", "Tr");
+            text = text.Replace("Ла", "La");
+            text = text.Replace("Лб", "Lb");
+            text = text.Replace("Ак", "Ac");
+            text = text.Replace("Вк", "Vk");
+            text = text.Replace("Вы", "Vi");
             var writeAddress = (long)Addresses.SingleOrDefault(x => ((string)x[0]).Equals(((VectorOneConfiguration)ServiceLocator.Current.GetInstance<ConfigurationService>().SelectedConfiguration).Number))[1];
             // Uses the same frame as ReadRequest with command 2, followed by the body.
-            var request = "GT" + "\u0002" + ((char)(writeAddress >> 8)) + ((char)(writeAddress & 0xFF)) + substrRich;
+            var request = "GT" + "\u0002" + ((char)(writeAddress >> 8)) + ((char)(writeAddress & 0xFF)) + text;
             request = CRC16.CRC_make(request);
             try
             {

@@ -211,9 +211,9 @@ namespace Configurator.Views
         {
             if (_operators.Count > 0)
             {
-                long type_max_operatod = _operators.Aggregate((max, x) => max == null || x.GetPosition() > max.GetPosition() ? x : max).GetType();
+                long type_max_operator = _operators.Aggregate((max, x) => max == null || x.GetPosition() > max.GetPosition() ? x : max).GetType();
                 // The multiplier is accepted only directly after a range code.
-                if (type_max_operatod.Equals(LogicalFormulaOperators.RXSTART))
+                if (type_max_operator.Equals(LogicalFormulaOperators.RXSTART))
                 {
 
                     FormulaTextBox.AppendText("****");
